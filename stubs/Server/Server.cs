@@ -54,6 +54,7 @@ namespace Ravenous_Online.Stubs
         {
             string Username = Context.Request.QueryString["username"];
             string Password = Context.Request.QueryString["password"];
+            string PatchFile = Route.StartsWith("Launcher/Patches/") ? Route.Substring("Launcher/Patches/".Length) : "";
 
             if (Route == "Launcher/PatchVersion.txt")
             {
@@ -66,13 +67,9 @@ namespace Ravenous_Online.Stubs
                 }
                 Send(Context, Newest.ToString(), "text/plain");
             }
-            else if (Route.StartsWith("Launcher/Patches/") && PatchName.IsMatch(Route.Substring(17))
-                     && File.Exists(Path.Combine(PatchFolder, Route.Substring(17))))
+            else if (PatchName.IsMatch(PatchFile) && File.Exists(Path.Combine(PatchFolder, PatchFile)))
             {
-                byte[] Data = File.ReadAllBytes(Path.Combine(PatchFolder, Route.Substring(17)));
-                Context.Response.ContentType = "application/zip";
-                Context.Response.ContentLength64 = Data.Length;
-                Context.Response.OutputStream.Write(Data, 0, Data.Length);
+                Send(Context, File.ReadAllBytes(Path.Combine(PatchFolder, PatchFile)), "application/zip");
             }
             else if (Route == "Register.php")
             {
@@ -101,8 +98,12 @@ namespace Ravenous_Online.Stubs
 
         private static void Send(HttpListenerContext Context, string Text, string ContentType)
         {
-            byte[] Data = Encoding.UTF8.GetBytes(Text);
-            Context.Response.ContentType = ContentType + "; charset=utf-8";
+            Send(Context, Encoding.UTF8.GetBytes(Text), ContentType + "; charset=utf-8");
+        }
+
+        private static void Send(HttpListenerContext Context, byte[] Data, string ContentType)
+        {
+            Context.Response.ContentType = ContentType;
             Context.Response.ContentLength64 = Data.Length;
             Context.Response.OutputStream.Write(Data, 0, Data.Length);
         }
