@@ -213,7 +213,8 @@ namespace Ravenous_Online
         private void ok_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             CheckVersion();
-            CheckLogin(this.usernameBox.Text, this.passwordBox.Password);
+            if (!Client.IsBusy)
+                CheckLogin(this.usernameBox.Text, this.passwordBox.Password);
         }
 
         private void repatch_PreviewMouseDown(object sender, MouseButtonEventArgs e)
