@@ -97,7 +97,16 @@ namespace Ravenous_Online
             delim.Content = null;
             totalBytes.Content = null;
             ClientPatchNo = Properties.Settings.Default.ClientPatchNo;
-            ServerPatchNo = Convert.ToInt32(Client.DownloadString(PatchVersionFile));
+            try
+            {
+                ServerPatchNo = Convert.ToInt32(Client.DownloadString(PatchVersionFile));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("An error has occured,please contact the staff", "Error");
+                File.AppendAllText(Path + "Errorlog.txt", "[" + DateTime.Now + "]" + "[CheckVersion]" + ex.Message + "\r\n");
+                Environment.Exit(1);
+            }
 
             if (ClientPatchNo < ServerPatchNo)
             {
