@@ -245,6 +245,12 @@ namespace Ravenous_Online
 
         private void WebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                MessageBox.Show("An error has occured,please contact the staff", "Error");
+                File.AppendAllText(Path + "Errorlog.txt", "[" + DateTime.Now + "]" + "[DownloadPatch]" + e.Error.Message + "\r\n");
+                Environment.Exit(1);
+            }
             ExtractPatch();
             File.Delete(Path + "Patch" + (ClientPatchNo + 1) + ".zip");
 
