@@ -162,7 +162,7 @@ namespace Ravenous_Online
                 {
                     foreach (ZipArchiveEntry entry in archive.Entries)
                     {
-                        if (entry.Name.Length <= 2)
+                        if (entry.Name.Length == 0)
                             continue;
 
                         string destination = System.IO.Path.GetFullPath(System.IO.Path.Combine(Path, entry.FullName));
